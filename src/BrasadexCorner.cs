@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class BrasadexCorner : MonoBehaviour {
+
+	/// <summary>
+	/// True only for these three exact names.
+	/// </summary>
+	public static bool isCorner(string name)
+	{	
+		bool result = false;
+		if(name == ("00004") || name == ("00131") || name == ("02034"))
+		{
+			result = true;
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Returns str for corner models, otherwise an empty string.
+	/// </summary>
+	public static string isCornerStr(string name, string str)
+	{
+		string result = string.Empty;
+		if(isCorner(name))
+		{
+			result = str;
+		}
+		return result;
+	}
+}
