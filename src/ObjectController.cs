@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using K_Corner;
 
 public class ObjectController : MonoBehaviour {
 	
