@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Globalization;
 
 public class ObjectController : MonoBehaviour {
 	
@@ -62,6 +63,11 @@ public class ObjectController : MonoBehaviour {
 			Destroy(go);
 		}
 		objects.Clear();
+		prodName.Clear();
+		prodCode.Clear();
+		prodPrice.Clear();
+		prodType.Clear();
+		setCode = string.Empty;
         Camera.main.fieldOfView = 28f;
 	}
 
@@ -93,10 +99,8 @@ public class ObjectController : MonoBehaviour {
 			codeLabel[i].text = prodName[i];
 			priceLabel[i].text = prodPrice[i] + " TL";
 			
-			// Prices may be written with a decimal comma, for example "1.250,50" becomes
-			// "1.250.50", and float.Parse on that throws. The empty catch in createObject then
-			// swallows it, so the price labels stop updating.
-			totalPrice += float.Parse(prodPrice[i].Replace(",","."));
+			// Prices are written with a thousands dot and a decimal comma, for example "1.250,50".
+			totalPrice += float.Parse(prodPrice[i].Replace(".","").Replace(",","."), CultureInfo.InvariantCulture);
 		}
 		// Once a set is placed its fixed set price plus the last desk price replaces the sum of
 		// module prices. The total goes on the second-to-last price label.
@@ -108,9 +112,8 @@ public class ObjectController : MonoBehaviour {
 	}
 	
 	public void checkFabrics() {
-		string[] str = new string[20];
-		string[] strWood = new string[20];
-		int si = 0, wi = 0;
+		List<string> str = new List<string>();
+		List<string> strWood = new List<string>();
 		for(int i = 0; i < objects.Count; i++) {	
 			DragObject drag = (DragObject)objects[i].GetComponent(typeof(DragObject));
 			
@@ -118,36 +121,31 @@ public class ObjectController : MonoBehaviour {
 				MeshRenderer mr = (MeshRenderer)drag.woods[j].GetComponent(typeof(MeshRenderer));
                 SkinnedMeshRenderer sr = (SkinnedMeshRenderer)drag.woods[j].GetComponent(typeof(SkinnedMeshRenderer));
 				if (mr != null) {
-					strWood[wi] = mr.materials[0].mainTexture.name;
+					strWood.Add(mr.materials[0].mainTexture.name);
 				} else {
-                    strWood[wi] = sr.materials[0].mainTexture.name;
+                    strWood.Add(sr.materials[0].mainTexture.name);
 				}
-				wi++;
 			}
 			
 			for(int k = 0; k < drag.fabrics.Count; k++) {
 				MeshRenderer mr = (MeshRenderer)drag.fabrics[k].GetComponent(typeof(MeshRenderer));
                 SkinnedMeshRenderer sr = (SkinnedMeshRenderer)drag.fabrics[k].GetComponent(typeof(SkinnedMeshRenderer));
                 if (mr != null) {
-                    str[si] = mr.materials[0].mainTexture.name;
+                    str.Add(mr.materials[0].mainTexture.name);
                 } else {
-                    str[si] = sr.materials[0].mainTexture.name;
+                    str.Add(sr.materials[0].mainTexture.name);
                 }
-				si++;
 			}
 		}
 		
-		// The arrays keep 20 slots, and unused slots stay null. Distinct therefore counts null as
-		// one value once any slot is left empty, which is why the fabric limit reads "> 3" (two
-		// fabrics plus null) and the wood limit reads "> 2" (one wood plus null). More than 20
-		// meshes throws IndexOutOfRange.
+		// At most two fabrics and one wood in one order.
 		string[] distinctArray = str.Distinct().ToArray();
 		string[] distinctWoodArray = strWood.Distinct().ToArray();
-		if(distinctArray.Length > 3) {
+		if(distinctArray.Length > 2) {
 			DialogPanel dp = (DialogPanel)dialogPanel.GetComponent(typeof(DialogPanel));
 			dp.dialogLabel.text = "Brasadex Home ;\naynı siparişte ikiden fazla kumaş çeşidi\nseçmeye müsaade etmez.";
 			dialogPanel.PlayForward();
-		} else if (distinctWoodArray.Length > 2) {
+		} else if (distinctWoodArray.Length > 1) {
 			DialogPanel dp = (DialogPanel)dialogPanel.GetComponent(typeof(DialogPanel));
 			dp.dialogLabel.text = "Brasadex Home ;\naynı siparişte birden fazla ahşap kaplama\nseçmeye müsaade etmez.";
 			dialogPanel.PlayForward();
@@ -159,9 +157,8 @@ public class ObjectController : MonoBehaviour {
 		
 		bool corner = false;
 		for (int i = 0;i < objects.Count; i++) {
-			// Assumes every object name has at least ten characters, with the product code at
-			// positions 5 to 9 (for example "Brasadex_" gives "o_000"). Shorter names throw here.
-			if (BrasadexCorner.isCorner(objects[i].name.Substring(5,5))) {
+			// A placed module is named "Brasadex_" + its five-digit code + "(Clone)".
+			if (BrasadexCorner.isCorner(objects[i].name.Substring(9,5))) {
 				corner = true;
 			}
 		}
@@ -188,15 +185,14 @@ public class ObjectController : MonoBehaviour {
 				}
 				
 				if (setCode != string.Empty && wd.objectType == "1") {
-					for(int i = 0; i < objects.Count; i++) {
-						// Set mode: ordering a type "1" module removes any object whose code (the
-						// five characters after the first five of its name) is 00008, 02037, 02643
-						// or 02644. The loop calls RemoveAt while moving forward, so when two
-						// matches sit next to each other the second is skipped.
-						if( objects[i].name.Substring(5,5) == "02037" ||
-							objects[i].name.Substring(5,5) == "00008" ||
-							objects[i].name.Substring(5,5) == "02643" ||
-							objects[i].name.Substring(5,5) == "02644" ) 
+					for(int i = objects.Count - 1; i >= 0; i--) {
+						// Set mode: ordering a type "1" module removes every object whose code (the
+						// five characters after "Brasadex_" in its name) is 00008, 02037, 02643
+						// or 02644. The loop walks backwards, as it calls RemoveAt.
+						if( objects[i].name.Substring(9,5) == "02037" ||
+							objects[i].name.Substring(9,5) == "00008" ||
+							objects[i].name.Substring(9,5) == "02643" ||
+							objects[i].name.Substring(9,5) == "02644" ) 
 						{
 							Destroy(objects[i]);
 							// The four prod* lists are kept index-aligned with objects;
@@ -239,7 +235,7 @@ public class ObjectController : MonoBehaviour {
 				// Only the most recent type "1" product sets deskPrice, which is then added to
 				// setPrice.
 				if (_prodType == "1") {
-					deskPrice = float.Parse(dPrice.Replace(",","."));	
+					deskPrice = float.Parse(dPrice.Replace(".","").Replace(",","."), CultureInfo.InvariantCulture);	
 				}
 			}
 			if (wd.objectType == "2") {
@@ -289,9 +285,8 @@ public class ObjectController : MonoBehaviour {
 				}
 				
 				setCode = wd.objectImage.Substring(0,wd.objectImage.Length-4);
-				// objectGroup holds the fixed set price, parsed with the same comma-to-dot rule as
-				// the module prices.
-				setPrice = float.Parse(wd.objectGroup.Replace(",","."));
+				// objectGroup holds the fixed set price, written like the module prices.
+				setPrice = float.Parse(wd.objectGroup.Replace(".","").Replace(",","."), CultureInfo.InvariantCulture);
 			}
 			if (wd.objectType == "5" || wd.objectType == "6" ) {
 				string fileName = folder+"/textures/"+wd.objectImage;
@@ -312,25 +307,27 @@ public class ObjectController : MonoBehaviour {
 					}
                     for (int i = 0; i < objects.Count; i++)
                     {
-                        // Table colour whitelist: a module matching one of these code and texture
-                        // pairs is skipped. Any other placed module shows the colour dialog and
-                        // stops the whole recolour, including for objects checked before it.
+                        // Table colour whitelist: only the tables have colour lists. A table that
+                        // is not made in the picked colour shows the colour dialog and stops the
+                        // whole recolour.
+                        string code = objects[i].name.Substring(9, 5);
+                        if (code != "00008" && code != "02037" && code != "02643" && code != "02644") continue;
                         if ((
-                                objects[i].name.Substring(5, 5) == "00008" ||
-                                objects[i].name.Substring(5, 5) == "02037"
+                                objects[i].name.Substring(9, 5) == "00008" ||
+                                objects[i].name.Substring(9, 5) == "02037"
                              ) && (
                                 wd.objectImage == "a319.jpg" || wd.objectImage == "a333.jpg" ||
                                 wd.objectImage == "a410.jpg" || wd.objectImage == "d152.jpg"
                              ) ||
                              (
-                                objects[i].name.Substring(5, 5) == "02643" &&
+                                objects[i].name.Substring(9, 5) == "02643" &&
                                 (
                                     wd.objectImage == "d152.jpg" || wd.objectImage == "d998.jpg" ||
                                     wd.objectImage == "a999.jpg"
                                 )
                              ) ||
                              (
-                                objects[i].name.Substring(5, 5) == "02644" &&
+                                objects[i].name.Substring(9, 5) == "02644" &&
                                 wd.objectImage == "a333.jpg"
                              )) continue;
 
