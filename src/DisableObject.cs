@@ -8,6 +8,11 @@ public class DisableObject : MonoBehaviour {
 	public GameObject kamera;
 
 	public void toogleKamera() {
+		if (disablet) {
+			enableNow();
+		} else {
+			disableNow();
+		}
 	}
 	
 	public void disableNow() {

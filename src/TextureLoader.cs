@@ -96,7 +96,7 @@ public class TextureLoader : MonoBehaviour {
 				string header = loader.text;
 				if (header.Length !=0)
 				{
-					header = header.Substring(0, 8);
+					header = header.Substring(0, 7);
 					if (header == "EVBENOR") 
 					{
 						StreamWriter w;

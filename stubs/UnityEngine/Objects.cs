@@ -137,7 +137,7 @@ namespace UnityEngine {
 		// Calls the method, public or not, on each behaviour of this object.
 		public void SendMessage(string methodName, object value) {
 			foreach (Component c in components.OfType<MonoBehaviour>().ToList()) {
-				MethodInfo m = c.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				MethodInfo m = Player.Method(c.GetType(), methodName);
 				if (m != null) Player.Call(c, m, m.GetParameters().Length == 0 ? null : new[] { value });
 			}
 		}
@@ -171,8 +171,7 @@ namespace UnityEngine {
 	public class MonoBehaviour : Behaviour {
 		public Coroutine StartCoroutine(IEnumerator routine) { return Player.StartRoutine(this, routine); }
 		public Coroutine StartCoroutine(string methodName, object value) {
-			MethodInfo m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			return StartCoroutine((IEnumerator)m.Invoke(this, new[] { value }));
+			return StartCoroutine((IEnumerator)Player.Method(GetType(), methodName).Invoke(this, new[] { value }));
 		}
 	}
 

@@ -99,8 +99,17 @@ namespace UnityEngine {
 		}
 
 		static void Send(Component c, string method) {
-			MethodInfo m = c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-			if (m != null) Call(c, m, null);
+			MethodInfo m = Method(c.GetType(), method);
+			if (m != null && m.GetParameters().Length == 0) Call(c, m, null);
+		}
+
+		// The method of that name, public or not, declared by the type or a base type.
+		internal static MethodInfo Method(Type type, string name) {
+			for (Type t = type; t != null; t = t.BaseType) {
+				MethodInfo m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).FirstOrDefault(x => x.Name == name);
+				if (m != null) return m;
+			}
+			return null;
 		}
 
 		internal static void Call(object target, MethodInfo m, object[] args) {
