@@ -36,8 +36,9 @@ public static class Program {
 		Player.Run(Between);
 	}
 
+	// One typed command a frame, as a user's clicks come.
 	static bool Between() {
-		while (clock.Elapsed.TotalSeconds >= waitUntil && typed.TryDequeue(out string line)) {
+		if (clock.Elapsed.TotalSeconds >= waitUntil && typed.TryDequeue(out string line)) {
 			if (line.Trim() == "quit") return false;
 			try { Execute(line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries)); }
 			catch (Exception e) { Console.WriteLine("? " + e.Message); }

@@ -68,7 +68,7 @@ public class UIDragDropItem : MonoBehaviour {
 // Calls its listeners at Start and whenever a colour is picked, with current set to it.
 public class UIColorPicker : MonoBehaviour {
 	public static UIColorPicker current;
-	public Color value = Color.white;
+	public Color value = new Color(1, 0, 0);
 	public List<Action> onChange = new List<Action>();
 
 	void Start () { Notify(); }

@@ -28,6 +28,7 @@ namespace UnityEngine {
 			routines.Clear();
 			loading.Clear();
 			Application.loadedLevelName = level;
+			Console.WriteLine("Loaded level " + level);
 			if (builders.TryGetValue(level, out Action build)) build();
 		}
 
