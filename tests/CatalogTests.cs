@@ -52,6 +52,10 @@ public class CatalogTests : IClassFixture<ServerFixture> {
 		Host.Get<TextureLoader>("TextureLoader").startDownload();
 		Assert.True(Host.Until(() => Host.Text("ProgressLabel").StartsWith("Internet")));
 		Assert.Equal("Katalog", Application.loadedLevelName);
+
+		int frames = 0;
+		Player.Run(() => { Host.Get<TextureLoader>("TextureLoader").exitProgram(); return ++frames < 100; });
+		Assert.Equal(1, frames);
 	}
 
 	[Fact]

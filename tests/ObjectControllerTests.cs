@@ -151,5 +151,16 @@ public class ObjectControllerTests {
 		Host.Place("Cell0_0");
 		Assert.Single(c.objects);
 		Assert.Equal(TL(1250.5f), Total());
+
+		var shown = new System.IO.StringWriter();
+		System.IO.TextWriter standard = System.Console.Out;
+		System.Console.SetOut(shown);
+		c.openWebSite();
+		System.Console.SetOut(standard);
+		Assert.Equal("OpenURL http://www.homestore.example", shown.ToString().Trim());
+		c.ResetScene();
+		Host.Frames(1);
+		Assert.NotSame(c, Host.Get<ObjectController>("ObjectController"));
+		Assert.Empty(Host.Get<ObjectController>("ObjectController").objects);
 	}
 }
