@@ -99,8 +99,7 @@ public class ObjectController : MonoBehaviour {
 			codeLabel[i].text = prodName[i];
 			priceLabel[i].text = prodPrice[i] + " TL";
 			
-			// Prices are written with a thousands dot and a decimal comma, for example "1.250,50".
-			totalPrice += float.Parse(prodPrice[i].Replace(".","").Replace(",","."), CultureInfo.InvariantCulture);
+			totalPrice += parsePrice(prodPrice[i]);
 		}
 		// Once a set is placed its fixed set price plus the last desk price replaces the sum of
 		// module prices. The total goes on the second-to-last price label.
@@ -109,6 +108,11 @@ public class ObjectController : MonoBehaviour {
 		} else {
 			priceLabel[priceLabel.Count-2].text = (totalPrice.ToString() + " TL");
 		}
+	}
+	
+	// Prices are written with a thousands dot and a decimal comma, for example "1.250,50".
+	float parsePrice(string price) {
+		return float.Parse(price.Replace(".","").Replace(",","."), CultureInfo.InvariantCulture);
 	}
 	
 	public void checkFabrics() {
@@ -235,7 +239,7 @@ public class ObjectController : MonoBehaviour {
 				// Only the most recent type "1" product sets deskPrice, which is then added to
 				// setPrice.
 				if (_prodType == "1") {
-					deskPrice = float.Parse(dPrice.Replace(".","").Replace(",","."), CultureInfo.InvariantCulture);	
+					deskPrice = parsePrice(dPrice);	
 				}
 			}
 			if (wd.objectType == "2") {
@@ -286,7 +290,7 @@ public class ObjectController : MonoBehaviour {
 				
 				setCode = wd.objectImage.Substring(0,wd.objectImage.Length-4);
 				// objectGroup holds the fixed set price, written like the module prices.
-				setPrice = float.Parse(wd.objectGroup.Replace(".","").Replace(",","."), CultureInfo.InvariantCulture);
+				setPrice = parsePrice(wd.objectGroup);
 			}
 			if (wd.objectType == "5" || wd.objectType == "6" ) {
 				string fileName = folder+"/textures/"+wd.objectImage;
@@ -313,21 +317,21 @@ public class ObjectController : MonoBehaviour {
                         string code = objects[i].name.Substring(9, 5);
                         if (code != "00008" && code != "02037" && code != "02643" && code != "02644") continue;
                         if ((
-                                objects[i].name.Substring(9, 5) == "00008" ||
-                                objects[i].name.Substring(9, 5) == "02037"
+                                code == "00008" ||
+                                code == "02037"
                              ) && (
                                 wd.objectImage == "a319.jpg" || wd.objectImage == "a333.jpg" ||
                                 wd.objectImage == "a410.jpg" || wd.objectImage == "d152.jpg"
                              ) ||
                              (
-                                objects[i].name.Substring(9, 5) == "02643" &&
+                                code == "02643" &&
                                 (
                                     wd.objectImage == "d152.jpg" || wd.objectImage == "d998.jpg" ||
                                     wd.objectImage == "a999.jpg"
                                 )
                              ) ||
                              (
-                                objects[i].name.Substring(9, 5) == "02644" &&
+                                code == "02644" &&
                                 wd.objectImage == "a333.jpg"
                              )) continue;
 

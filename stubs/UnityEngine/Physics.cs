@@ -44,7 +44,7 @@ namespace UnityEngine {
 	public static class Physics {
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) {
 			hitInfo = new RaycastHit { distance = float.MaxValue };
-			foreach (Collider c in Player.Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<Collider>()) {
+			foreach (Collider c in Player.Live().OfType<Collider>()) {
 				if (!c.enabled || !c.Cast(ray, out float d) || d > maxDistance || d >= hitInfo.distance) continue;
 				hitInfo = new RaycastHit { distance = d, point = ray.GetPoint(d), collider = c };
 			}

@@ -20,6 +20,8 @@ namespace UnityEngine {
 		public static void Register(string level, Action build) { builders[level] = build; }
 		public static IEnumerable<GameObject> Objects { get { return objects.ToList(); } }
 		public static GameObject Find(string name) { return objects.FirstOrDefault(o => o.name == name); }
+		// The components of the active objects in the scene.
+		internal static IEnumerable<Component> Live() { return objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).ToList(); }
 
 		// Destroys the loaded scene's objects and builds the named one.
 		public static void Load(string level) {
@@ -43,7 +45,7 @@ namespace UnityEngine {
 					Send(c, "Awake");
 				}
 			}
-			List<Component> live = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).ToList();
+			List<Component> live = Live().ToList();
 			foreach (MonoBehaviour b in live.OfType<MonoBehaviour>())
 				if (b.awoken && !b.started && b.enabled && !b.destroyed) { b.started = true; Send(b, "Start"); }
 			foreach (Component c in live) if (!c.destroyed) c.Step(deltaTime);
