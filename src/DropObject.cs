@@ -80,8 +80,7 @@ public class DropObject : MonoBehaviour {
 		WWW www = new WWW("file://" + fileName);
 		yield return www;
 		
-		Texture2D tTex = new Texture2D(1024, 1024, TextureFormat.RGBA32, false);
-		tTex = www.textureNonReadable;
+		Texture2D tTex = www.textureNonReadable;
 		tTex.wrapMode = TextureWrapMode.Repeat;
 		tTex.name = textureName;
 		mrPart.materials[texNumber].SetTexture("_MainTex", tTex);
@@ -93,8 +92,7 @@ public class DropObject : MonoBehaviour {
 		WWW www = new WWW("file://" + fileName);
 		yield return www;
 		
-		Texture2D tTex = new Texture2D(1024, 1024, TextureFormat.RGBA32, false);
-		tTex = www.textureNonReadable;
+		Texture2D tTex = www.textureNonReadable;
 		tTex.wrapMode = TextureWrapMode.Repeat;
 		tTex.name = textureName;
 		

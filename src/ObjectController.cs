@@ -268,11 +268,11 @@ public class ObjectController : MonoBehaviour {
 								}
 								if (j == 2 || j == 3) {
 									newGo.transform.position = new Vector3(newGo.transform.position.x-1.78f,newGo.transform.position.y,newGo.transform.position.z-0.5f+0.5f*(j-2));
-									newGo.transform.rotation = Quaternion.AngleAxis(newGo.transform.rotation.y+90f,Vector3.up);
+									newGo.transform.rotation = Quaternion.AngleAxis(newGo.transform.rotation.eulerAngles.y+90f,Vector3.up);
 								}
 								if (j == 4 || j == 5) {
 									newGo.transform.position = new Vector3(newGo.transform.position.x-0.88f,newGo.transform.position.y,newGo.transform.position.z+0.5f-1*(j-4));
-									newGo.transform.rotation = Quaternion.AngleAxis(newGo.transform.rotation.y-180f+180*(j-4),Vector3.up);
+									newGo.transform.rotation = Quaternion.AngleAxis(newGo.transform.rotation.eulerAngles.y-180f+180*(j-4),Vector3.up);
 								}
 							}
 							objects.Add(newGo);
@@ -483,8 +483,8 @@ public class ObjectController : MonoBehaviour {
 			}
 			updatePrices();	
 		}
-		catch {
-			
+		catch (System.Exception e) {
+			Debug.LogException(e);
 		}
 
 		// Runs even after an exception, to release textures replaced in earlier calls.

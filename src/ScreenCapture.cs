@@ -154,7 +154,7 @@ public class ScreenCapture : MonoBehaviour {
 	IEnumerator UploadFileCo(string localFileName, string uploadURL )
 	{
 		WWWForm postForm = new WWWForm();
-		postForm.AddBinaryData("theFile", orderImg, localFileName + ".jpg", "text/plain");
+		postForm.AddBinaryData("theFile", orderImg, localFileName + ".jpg", "image/jpeg");
 		postForm.AddBinaryData("theOrder", Encoding.UTF8.GetBytes(orderStr), localFileName + ".txt", "text/plain");
 		postForm.AddBinaryData("theExcel", Encoding.UTF8.GetBytes(orderCSV), localFileName + ".csv", "text/plain");
 

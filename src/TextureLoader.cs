@@ -94,7 +94,7 @@ public class TextureLoader : MonoBehaviour {
 			else 
 			{
 				string header = loader.text;
-				if (header.Length !=0)
+				if (header.Length >= 7)
 				{
 					header = header.Substring(0, 7);
 					if (header == "EVBENOR") 

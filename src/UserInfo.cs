@@ -74,10 +74,10 @@ public class UserInfo : MonoBehaviour {
 				sw.WriteLine(userLabel.value);
 				sw.Close();
 			} 
-		}
-		if (Application.loadedLevelName == "LoginScene")
-		{
-			StartCoroutine(DisplayLoading("Katalog"));
+			if (Application.loadedLevelName == "LoginScene")
+			{
+				StartCoroutine(DisplayLoading("Katalog"));
+			}
 		}
 	}
 

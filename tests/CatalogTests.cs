@@ -59,6 +59,18 @@ public class CatalogTests : IClassFixture<ServerFixture> {
 	}
 
 	[Fact]
+	public void ShortReplyKeepsTheSavedCatalogAndReloads() {
+		string dir = Directory.CreateTempSubdirectory().FullName;
+		File.WriteAllText(dir + "/products.cfg", "EVB");
+		WebApplication shortServer = OrderServer.Build(new[] { "--urls", "http://127.0.0.1:0", "--catalog", dir });
+		shortServer.StartAsync().Wait();
+		Host.Load("Katalog", catalog: true, server: shortServer.Urls.First());
+		Download();
+		shortServer.StopAsync().Wait();
+		Assert.StartsWith("EVBENOR", File.ReadAllText(Host.Data + "/products.cfg"));
+	}
+
+	[Fact]
 	public void ListsShowTheRowsOfTheirType() {
 		Host.Load("Katalog", server: server.Url);
 		Download();

@@ -136,6 +136,8 @@ public class InteractionTests {
 		Host.Get<UIInput>("UserPass").value = "ayse2";
 		Host.Get<UserInfo>("UserInfo").sendUser();
 		Assert.False(File.Exists(userFile));
+		Host.Frames(5);
+		Assert.Equal("LoginScene", Application.loadedLevelName);
 
 		Host.Load("LoginScene");
 		userFile = Host.Data + "\\user.cfg";

@@ -20,6 +20,14 @@ public class ObjectControllerTests {
 		Assert.Equal("1.250,50 TL", Host.Text("PriceLabel0"));
 		Assert.Equal(TL(1700.5f), Total());
 
+		var shown = new System.IO.StringWriter();
+		System.IO.TextWriter standard = System.Console.Out;
+		System.Console.SetOut(shown);
+		Host.Get<WrapperDetail>("Cell1_1").objectImage = "09999.jpg";
+		Host.Place("Cell1_1");
+		System.Console.SetOut(standard);
+		Assert.Contains("Exception", shown.ToString());
+
 		Host.Place(Enumerable.Repeat("Cell0_1", 7).ToArray());
 		Assert.Equal(8, c.objects.Count);
 		Assert.Contains("8'den fazla", Host.Text("DialogLabel"));

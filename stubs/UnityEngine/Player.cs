@@ -163,6 +163,7 @@ namespace UnityEngine {
 
 	public static class Debug {
 		public static void Log(object message) { Console.WriteLine(message); }
+		public static void LogException(Exception exception) { Console.WriteLine(exception); }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
