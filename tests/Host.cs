@@ -45,6 +45,15 @@ static class Host {
 		return condition();
 	}
 
+	// What the action prints (the engine's log and the host's output).
+	public static string Printed(Action action) {
+		var shown = new StringWriter();
+		TextWriter standard = Console.Out;
+		Console.SetOut(shown);
+		try { action(); } finally { Console.SetOut(standard); }
+		return shown.ToString();
+	}
+
 	public static GameObject Find(string name) { return Player.Find(name); }
 	public static T Get<T>(string name) where T : Component { return Player.Find(name).GetComponent<T>(); }
 	public static string Text(string label) { return Get<UILabel>(label).text; }

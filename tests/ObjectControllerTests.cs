@@ -20,13 +20,8 @@ public class ObjectControllerTests {
 		Assert.Equal("1.250,50 TL", Host.Text("PriceLabel0"));
 		Assert.Equal(TL(1700.5f), Total());
 
-		var shown = new System.IO.StringWriter();
-		System.IO.TextWriter standard = System.Console.Out;
-		System.Console.SetOut(shown);
 		Host.Get<WrapperDetail>("Cell1_1").objectImage = "09999.jpg";
-		Host.Place("Cell1_1");
-		System.Console.SetOut(standard);
-		Assert.Contains("Exception", shown.ToString());
+		Assert.Contains("Exception", Host.Printed(() => Host.Place("Cell1_1")));
 
 		Host.Place(Enumerable.Repeat("Cell0_1", 7).ToArray());
 		Assert.Equal(8, c.objects.Count);
@@ -160,12 +155,7 @@ public class ObjectControllerTests {
 		Assert.Single(c.objects);
 		Assert.Equal(TL(1250.5f), Total());
 
-		var shown = new System.IO.StringWriter();
-		System.IO.TextWriter standard = System.Console.Out;
-		System.Console.SetOut(shown);
-		c.openWebSite();
-		System.Console.SetOut(standard);
-		Assert.Equal("OpenURL http://www.homestore.example", shown.ToString().Trim());
+		Assert.Equal("OpenURL http://www.homestore.example", Host.Printed(c.openWebSite).Trim());
 		c.ResetScene();
 		Host.Frames(1);
 		Assert.NotSame(c, Host.Get<ObjectController>("ObjectController"));
