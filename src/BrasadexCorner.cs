@@ -8,7 +8,7 @@ public class BrasadexCorner : MonoBehaviour {
 	public static bool isCorner(string name)
 	{	
 		bool result = false;
-		if(name == ("00004") || name == ("00131") || name == ("02034"))
+		if(name == "00004" || name == "00131" || name == "02034")
 		{
 			result = true;
 		}

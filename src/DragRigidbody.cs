@@ -75,8 +75,8 @@ public class DragRigidbody : MonoBehaviour
         if (!springJoint)
         {
             GameObject go = new GameObject("Rigidbody dragger");
-            body = go.AddComponent<Rigidbody>() as Rigidbody;
-            springJoint = go.AddComponent<SpringJoint>() as SpringJoint;
+            body = go.AddComponent<Rigidbody>();
+            springJoint = go.AddComponent<SpringJoint>();
             body.isKinematic = true;
         }
 
@@ -118,7 +118,7 @@ public class DragRigidbody : MonoBehaviour
         if(springJoint.connectedBody)
         {
     		lastObject = springJoint.connectedBody;
-    		if((markerObject != null))
+    		if(markerObject != null)
     		{
     			markerObject.transform.parent = lastObject.gameObject.transform;
     			markerObject.transform.localPosition = new Vector3(0, -0.010f, 0);
@@ -148,7 +148,7 @@ public class DragRigidbody : MonoBehaviour
         if(springJoint.connectedBody)
         {
         	lastObject = springJoint.connectedBody;
-        	if((markerObject != null))
+        	if(markerObject != null)
         	{
         		markerObject.transform.parent = lastObject.gameObject.transform;
     			markerObject.transform.localPosition = new Vector3(0, -0.010f, 0);
@@ -156,7 +156,7 @@ public class DragRigidbody : MonoBehaviour
 	        // Restores the drag values saved at the start and locks the piece in place.
 	        springJoint.connectedBody.drag = oldDrag;
 	        springJoint.connectedBody.angularDrag = oldAngularDrag;
-	     	springJoint.connectedBody.rigidbody.constraints = RigidbodyConstraints.FreezeAll;
+	     	springJoint.connectedBody.constraints = RigidbodyConstraints.FreezeAll;
 	        springJoint.connectedBody = null;
         }       
     }

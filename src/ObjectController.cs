@@ -361,7 +361,7 @@ public class ObjectController : MonoBehaviour {
 									// coroutine, so the material changes a frame or more later.
 									StartCoroutine(changeMR(fileName,mr,new Vector2(drag.uvSize[0] * 1000 / w_ratio, drag.uvSize[0] * 1000 / h_ratio),drag.woodNumbers[j], wd.objectImage.Substring(0, wd.objectImage.Length-4)));
 								} else {
-                                    Texture2D tex = (Texture2D)Resources.Load<Texture2D>("textures/" + wd.objectImage.Substring(0, wd.objectImage.Length - 4));
+                                    Texture2D tex = Resources.Load<Texture2D>("textures/" + wd.objectImage.Substring(0, wd.objectImage.Length - 4));
                                     
 									tex.wrapMode = TextureWrapMode.Repeat;
 									tex.name = wd.objectImage.Substring(0, wd.objectImage.Length-4);
@@ -390,7 +390,7 @@ public class ObjectController : MonoBehaviour {
                                 }
                                 else
                                 {
-                                    Texture2D tex = (Texture2D)Resources.Load<Texture2D>("textures/" + wd.objectImage.Substring(0, wd.objectImage.Length - 4));
+                                    Texture2D tex = Resources.Load<Texture2D>("textures/" + wd.objectImage.Substring(0, wd.objectImage.Length - 4));
                                     tex.wrapMode = TextureWrapMode.Repeat;
                                     tex.name = wd.objectImage.Substring(0, wd.objectImage.Length - 4);
                                     sr.materials[drag.woodNumbers[j]].mainTexture = tex;
@@ -415,7 +415,7 @@ public class ObjectController : MonoBehaviour {
 							} else if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android) {
 								StartCoroutine(changeMR(fileName,mr,new Vector2(12000f / w_ratio, 12000f / h_ratio),furnitureTexNumbers[i], wd.objectImage.Substring(0,wd.objectImage.Length-4)));
 							} else {
-								Texture2D tex = (Texture2D)Resources.Load<Texture2D>("textures/" + wd.objectImage.Substring(0,wd.objectImage.Length-4));
+								Texture2D tex = Resources.Load<Texture2D>("textures/" + wd.objectImage.Substring(0,wd.objectImage.Length-4));
 								tex.wrapMode = TextureWrapMode.Repeat;
 								tex.name = wd.objectImage.Substring(0,wd.objectImage.Length-4);
 								mr.materials[furnitureTexNumbers[i]].mainTexture = tex;
@@ -448,7 +448,7 @@ public class ObjectController : MonoBehaviour {
 							} else if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android) {
 								StartCoroutine(changeMR(fileName,mr,new Vector2(drag.uvSize[0] * 1000 / w_ratio, drag.uvSize[0] * 1000 / h_ratio),drag.fabricNumbers[j], wd.objectImage.Substring(0, wd.objectImage.Length-4)));
 							} else {
-                                Texture2D tex = (Texture2D)Resources.Load<Texture2D>("textures/" + wd.objectImage.Substring(0, wd.objectImage.Length - 4));
+                                Texture2D tex = Resources.Load<Texture2D>("textures/" + wd.objectImage.Substring(0, wd.objectImage.Length - 4));
 								tex.wrapMode = TextureWrapMode.Repeat;
 								tex.name = wd.objectImage.Substring(0, wd.objectImage.Length-4);
                                 mr.materials[drag.fabricNumbers[j]].mainTexture = tex;
@@ -472,7 +472,7 @@ public class ObjectController : MonoBehaviour {
 						} else if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android) {
 							StartCoroutine(changeMR(fileName,mr,new Vector2(3000f / w_ratio, 3000f / h_ratio),textileTexNumbers[i], wd.objectImage.Substring(0,wd.objectImage.Length-4)));
 						} else {
-							Texture2D tex = (Texture2D)Resources.Load<Texture2D>("textures/" + wd.objectImage.Substring(0,wd.objectImage.Length-4));
+							Texture2D tex = Resources.Load<Texture2D>("textures/" + wd.objectImage.Substring(0,wd.objectImage.Length-4));
 							tex.wrapMode = TextureWrapMode.Repeat;
 							tex.name = wd.objectImage.Substring(0,wd.objectImage.Length-4);
 							mr.materials[textileTexNumbers[i]].mainTexture = tex;

@@ -60,11 +60,11 @@ public class ScreenCapture : MonoBehaviour {
 		orderStr = "Sipariş Talebi";
 		orderCSV = "bayi kodu;tarih;set stok kodu;set kodu;miktar;müşteri adı;açıklama;termin;siparişi veren;ahsap renk;modül kodu;modul yönü;modül miktarı;spekt;kumaş kodu";
 
-		orderStr += "\r\nMüşteri : " + nameInput.value.ToString();
-		orderStr += "\r\ne-posta : " + mailInput.value.ToString ();
-		orderStr += "\r\nTelefon : " + phoneInput.value.ToString();
-		orderStr += "\r\nŞehir   : " + cityInput.value.ToString();
-		orderStr += "\r\nNot     : " + noteInput.value.ToString();
+		orderStr += "\r\nMüşteri : " + nameInput.value;
+		orderStr += "\r\ne-posta : " + mailInput.value;
+		orderStr += "\r\nTelefon : " + phoneInput.value;
+		orderStr += "\r\nŞehir   : " + cityInput.value;
+		orderStr += "\r\nNot     : " + noteInput.value;
 		orderStr += "\r\n\r\nÜrün Listesi";
 
 		string sagSol = string.Empty;
@@ -128,7 +128,7 @@ public class ScreenCapture : MonoBehaviour {
 				}
 			}
 			orderStr = orderStr + "\r\n" + masterController.prodCode[i].Substring(0, 5) + " - " + masterController.prodName[i] + " (Kumas: " + kumasIC + ", " + kumasSpezStr + ", Ahşap: " + ahsapStr + ")";
-			orderCSV = orderCSV + "\r\n" + mUserName + ";" + currentTime + ";" + masterController.setCode + ";" + masterController.setCode + ";" + "1;" + nameInput.value.ToString() + ";" + noteInput.value.ToString() + ";;;" + ahsapStr + ";" + masterController.prodCode[i].Substring(0, 5) + ";" + BrasadexCorner.isCornerStr(masterController.prodCode[i].Substring(0, 5), sagSol) + ";" + "1;" + kumasDis + ";" + kumasCodeStr;
+			orderCSV = orderCSV + "\r\n" + mUserName + ";" + currentTime + ";" + masterController.setCode + ";" + masterController.setCode + ";" + "1;" + nameInput.value + ";" + noteInput.value + ";;;" + ahsapStr + ";" + masterController.prodCode[i].Substring(0, 5) + ";" + BrasadexCorner.isCornerStr(masterController.prodCode[i].Substring(0, 5), sagSol) + ";" + "1;" + kumasDis + ";" + kumasCodeStr;
 		}
 
 		orderStr += "\r\n\r\nToplam Fiyat           : " + masterController.priceLabel[masterController.priceLabel.Count - 2].text;

@@ -131,7 +131,6 @@ namespace UnityEngine {
 		}
 
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 
 		// Calls the method, public or not, on each behaviour of this object.
@@ -152,7 +151,6 @@ namespace UnityEngine {
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
 		public Animation animation { get { return go.animation; } }
-		public Rigidbody rigidbody { get { return go.rigidbody; } }
 		public Camera camera { get { return go.camera; } }
 		internal virtual void Step(float deltaTime) { }
 		internal virtual void Cloned() { }
