@@ -7,12 +7,7 @@ public class BrasadexCorner : MonoBehaviour {
 	/// </summary>
 	public static bool isCorner(string name)
 	{	
-		bool result = false;
-		if(name == "00004" || name == "00131" || name == "02034")
-		{
-			result = true;
-		}
-		return result;
+		return name == "00004" || name == "00131" || name == "02034";
 	}
 
 	/// <summary>
@@ -20,11 +15,6 @@ public class BrasadexCorner : MonoBehaviour {
 	/// </summary>
 	public static string isCornerStr(string name, string str)
 	{
-		string result = string.Empty;
-		if(isCorner(name))
-		{
-			result = str;
-		}
-		return result;
+		return isCorner(name) ? str : string.Empty;
 	}
 }

@@ -599,10 +599,7 @@ public class ObjectController : MonoBehaviour {
 	public IEnumerator changeMR(string fileName, MeshRenderer mrPart , Vector2 texSize, int texNumber, string textureName) {
 		WWW www = new WWW("file://" + fileName);
 		yield return www;
-		Texture2D tTex = new Texture2D(512,512,TextureFormat.ARGB32,false);
-		// The placeholder texture is replaced at once by the loaded one; only the loaded texture
-		// is used.
-		tTex = www.textureNonReadable;
+		Texture2D tTex = www.textureNonReadable;
 		tTex.wrapMode = TextureWrapMode.Repeat;
 		tTex.name = textureName;
 		mrPart.materials[texNumber].mainTexture = tTex;
@@ -614,8 +611,7 @@ public class ObjectController : MonoBehaviour {
     {
         WWW www = new WWW("file://" + fileName);
         yield return www;
-        Texture2D tTex = new Texture2D(512, 512, TextureFormat.ARGB32, false);
-        tTex = www.textureNonReadable;
+        Texture2D tTex = www.textureNonReadable;
         tTex.wrapMode = TextureWrapMode.Repeat;
         tTex.name = textureName;
         srPart.materials[texNumber].mainTexture = tTex;

@@ -215,10 +215,9 @@ public class ScreenCapture : MonoBehaviour {
 		if (file.Exists)
 		{
 			StreamReader r = File.OpenText(Application.persistentDataPath + "\\user.cfg");
-			string header = r.ReadLine ();
+			uName = r.ReadLine ();
 			r.Close();
-			Debug.Log(header);
-			uName = header;
+			Debug.Log(uName);
 		}
 
 		return uName;
