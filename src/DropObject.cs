@@ -37,8 +37,8 @@ public class DropObject : MonoBehaviour {
     				MeshRenderer mrPart = parts[i].GetComponent(typeof(MeshRenderer)) as MeshRenderer;
 			    	// Example: uvSize 1, objectDetail 500 and objectOther 1024 give 500 and 250,
 			    	// so the tiling is (2, 4).
-			    	float objectDetailF =float.Parse(detail.objectDetail) * (float.Parse(detail.objectOther) / 2048.0f);
-	    			float objectDetailR =float.Parse(detail.objectDetail);
+			    	float h_ratio =float.Parse(detail.objectDetail) * (float.Parse(detail.objectOther) / 2048.0f);
+	    			float w_ratio =float.Parse(detail.objectDetail);
 	    			if(mrPart != null)
 	    			{
 						// The editor reads the file directly, phones load it through changeMR, and
@@ -56,18 +56,18 @@ public class DropObject : MonoBehaviour {
 							// Reading materials gives this renderer its own copies, so other
 							// objects sharing the material keep their look.
 							mrPart.materials[texNumbers[i]].SetTexture("_MainTex", tex);
-							mrPart.materials[texNumbers[i]].SetTextureScale("_MainTex", new Vector2(uvSize * 1000 / objectDetailR, uvSize * 1000 / objectDetailF));
+							mrPart.materials[texNumbers[i]].SetTextureScale("_MainTex", new Vector2(uvSize * 1000 / w_ratio, uvSize * 1000 / h_ratio));
 							
 							
 						} else if(Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
-							StartCoroutine(changeMR(fileName, mrPart, new Vector2(uvSize * 1000 / objectDetailR, uvSize * 1000 / objectDetailF), texNumbers[i], detail.objectImage.Substring(0, detail.objectImage.Length - 4)));
+							StartCoroutine(changeMR(fileName, mrPart, new Vector2(uvSize * 1000 / w_ratio, uvSize * 1000 / h_ratio), texNumbers[i], detail.objectImage.Substring(0, detail.objectImage.Length - 4)));
 						} else {
 							Texture2D tex = Resources.Load("textures/" + detail.objectImage.Substring(0, detail.objectImage.Length - 4)) as Texture2D;
 							tex.wrapMode = TextureWrapMode.Repeat;
 							tex.name = detail.objectImage.Substring(0, detail.objectImage.Length - 4);
 							
 							mrPart.materials[texNumbers[i]].SetTexture("_MainTex", tex);
-							mrPart.materials[texNumbers[i]].SetTextureScale("_MainTex", new Vector2(uvSize * 1000 / objectDetailR, uvSize * 1000 / objectDetailF));
+							mrPart.materials[texNumbers[i]].SetTextureScale("_MainTex", new Vector2(uvSize * 1000 / w_ratio, uvSize * 1000 / h_ratio));
 						}		    				
 	    			}
     			}

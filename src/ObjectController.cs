@@ -116,8 +116,8 @@ public class ObjectController : MonoBehaviour {
 	}
 	
 	public void checkFabrics() {
-		List<string> str = new List<string>();
-		List<string> strWood = new List<string>();
+		List<string> fabricNames = new List<string>();
+		List<string> woodNames = new List<string>();
 		for(int i = 0; i < objects.Count; i++) {	
 			DragObject drag = (DragObject)objects[i].GetComponent(typeof(DragObject));
 			
@@ -125,9 +125,9 @@ public class ObjectController : MonoBehaviour {
 				MeshRenderer mr = (MeshRenderer)drag.woods[j].GetComponent(typeof(MeshRenderer));
                 SkinnedMeshRenderer sr = (SkinnedMeshRenderer)drag.woods[j].GetComponent(typeof(SkinnedMeshRenderer));
 				if (mr != null) {
-					strWood.Add(mr.materials[0].mainTexture.name);
+					woodNames.Add(mr.materials[0].mainTexture.name);
 				} else {
-                    strWood.Add(sr.materials[0].mainTexture.name);
+                    woodNames.Add(sr.materials[0].mainTexture.name);
 				}
 			}
 			
@@ -135,16 +135,16 @@ public class ObjectController : MonoBehaviour {
 				MeshRenderer mr = (MeshRenderer)drag.fabrics[k].GetComponent(typeof(MeshRenderer));
                 SkinnedMeshRenderer sr = (SkinnedMeshRenderer)drag.fabrics[k].GetComponent(typeof(SkinnedMeshRenderer));
                 if (mr != null) {
-                    str.Add(mr.materials[0].mainTexture.name);
+                    fabricNames.Add(mr.materials[0].mainTexture.name);
                 } else {
-                    str.Add(sr.materials[0].mainTexture.name);
+                    fabricNames.Add(sr.materials[0].mainTexture.name);
                 }
 			}
 		}
 		
 		// At most two fabrics and one wood in one order.
-		string[] distinctArray = str.Distinct().ToArray();
-		string[] distinctWoodArray = strWood.Distinct().ToArray();
+		string[] distinctArray = fabricNames.Distinct().ToArray();
+		string[] distinctWoodArray = woodNames.Distinct().ToArray();
 		if(distinctArray.Length > 2) {
 			DialogPanel dp = (DialogPanel)dialogPanel.GetComponent(typeof(DialogPanel));
 			dp.dialogLabel.text = "Brasadex Home ;\naynı siparişte ikiden fazla kumaş çeşidi\nseçmeye müsaade etmez.";
@@ -229,17 +229,17 @@ public class ObjectController : MonoBehaviour {
 				// getPrice also fills _prodName, _prodCode and _prodType, so it has to run before
 				// they are appended. If the code is not in the file those fields keep the previous
 				// values.
-				string dPrice = getPrice(wd.objectImage.Substring(0,wd.objectImage.Length-4));
+				string price = getPrice(wd.objectImage.Substring(0,wd.objectImage.Length-4));
 				
 				prodName.Add(_prodName);
 				prodCode.Add(_prodCode);
 				prodType.Add(_prodType);
-				prodPrice.Add(dPrice);
+				prodPrice.Add(price);
 				
 				// Only the most recent type "1" product sets deskPrice, which is then added to
 				// setPrice.
 				if (_prodType == "1") {
-					deskPrice = parsePrice(dPrice);	
+					deskPrice = parsePrice(price);	
 				}
 			}
 			if (wd.objectType == "2") {
@@ -278,12 +278,12 @@ public class ObjectController : MonoBehaviour {
 							objects.Add(newGo);
 							
 
-							string dPrice = getPrice(getCode(i));
+							string price = getPrice(getCode(i));
 							
 							prodName.Add(_prodName);
 							prodCode.Add(_prodCode);
 							prodType.Add(_prodType);
-							prodPrice.Add(dPrice);
+							prodPrice.Add(price);
 						}
 					}
 				}
@@ -559,16 +559,16 @@ public class ObjectController : MonoBehaviour {
 		return s;
 	}
 	
-	public string getPrice(string s) {
+	public string getPrice(string code) {
 		string	price = "0";
 		
 		FileInfo f = new FileInfo(folder+"/products.cfg");
 		if(!f.Exists) return price;
         StreamReader r = File.OpenText(folder + "/products.cfg");
         
-        string i = r.ReadLine();
+        string header = r.ReadLine();
         // The first line must be this exact header; otherwise every price is "0".
-        if (i != "EVBENOR")
+        if (header != "EVBENOR")
         {
             r.Close();
             return price;
@@ -582,7 +582,7 @@ public class ObjectController : MonoBehaviour {
 				// matched, and the last matching line wins. A line with fewer than four fields
 				// throws.
 				if (str[1] == "0" || str[1] == "1" || str[1] == "3" || str[1] == "4" || str[1] == "5") {
-                    if (str[2].Substring(0, str[2].Length - 4) == s)
+                    if (str[2].Substring(0, str[2].Length - 4) == code)
 					{
 						price = str[3];
 						_prodName = str[0]; _prodCode = str[2];

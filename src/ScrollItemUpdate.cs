@@ -30,17 +30,17 @@ public class ScrollItemUpdate : MonoBehaviour {
 	void SetItemData(GameObject go, int wrapIndex, int realIndex)
 	{
 		//apply Data
-		UITexture gt = go.GetComponent(typeof(UITexture)) as UITexture;
-		WrapperDetail objectDetail = go.GetComponent(typeof(WrapperDetail)) as WrapperDetail;
-		UIDragDropItem dragObject = go.GetComponent(typeof(UIDragDropItem)) as UIDragDropItem;
+		UITexture icon = go.GetComponent(typeof(UITexture)) as UITexture;
+		WrapperDetail detail = go.GetComponent(typeof(WrapperDetail)) as WrapperDetail;
+		UIDragDropItem dragItem = go.GetComponent(typeof(UIDragDropItem)) as UIDragDropItem;
 		
 		if (wrapperType == 0 || wrapperType == 1 || wrapperType == 2 || wrapperType == 5)
 		{
-			dragObject.enabled = false;
+			dragItem.enabled = false;
 		}
 		else 
 		{
-			dragObject.enabled = true;
+			dragItem.enabled = true;
 		}
 
 		int realIdx = items.Count != 0 ? Mathf.Abs (realIndex) % items.Count : 0;
@@ -58,38 +58,38 @@ public class ScrollItemUpdate : MonoBehaviour {
 					byte[] fileData = File.ReadAllBytes(fileName);
 					Texture2D tex2D = new Texture2D(256, 256, TextureFormat.RGBA32, false);         // Create Texture in RGBA32 format
 					tex2D.LoadImage(fileData);           // Load texture from file
-					gt.mainTexture = tex2D;
-					gt.uvRect = new Rect(0, 0, uvWidth, 1);
+					icon.mainTexture = tex2D;
+					icon.uvRect = new Rect(0, 0, uvWidth, 1);
 				}
 				else if ((Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer))
 				{
-					StartCoroutine(LoadImages(fileName, gt, uvWidth));
+					StartCoroutine(LoadImages(fileName, icon, uvWidth));
 				}
 				else
 				{
 					Texture2D tex2D = Resources.Load<Texture2D>("icons/" + itemImage[realIdx].Substring (0, itemImage[realIdx].Length - 4)); 
-					gt.mainTexture = tex2D;
-					gt.uvRect = new Rect(0, 0, uvWidth, 1);
+					icon.mainTexture = tex2D;
+					icon.uvRect = new Rect(0, 0, uvWidth, 1);
 				}
 
 				//update Object Details
-				objectDetail.objectName = items[realIdx];
-				objectDetail.objectType = wrapperType.ToString();
-				objectDetail.objectImage = itemImage[realIdx];
-				objectDetail.objectGroup = itemGroup[realIdx];
+				detail.objectName = items[realIdx];
+				detail.objectType = wrapperType.ToString();
+				detail.objectImage = itemImage[realIdx];
+				detail.objectGroup = itemGroup[realIdx];
 
-				objectDetail.objectOther = itemOther[realIdx];
-				objectDetail.objectDetail = itemDetail[realIdx];
-				objectDetail.changeLabel(items[realIdx]);
+				detail.objectOther = itemOther[realIdx];
+				detail.objectDetail = itemDetail[realIdx];
+				detail.changeLabel(items[realIdx]);
 			}
 		}
 	}
 
-	public IEnumerator LoadImages(string fileName, UITexture gt, float uvWidth){
+	public IEnumerator LoadImages(string fileName, UITexture icon, float uvWidth){
 		WWW loader = new WWW("file://" + fileName);
 		yield return loader;
-		gt.mainTexture = loader.textureNonReadable;
-		gt.uvRect = new Rect(0, 0, uvWidth, 1);
+		icon.mainTexture = loader.textureNonReadable;
+		icon.uvRect = new Rect(0, 0, uvWidth, 1);
 	}
 
 	public void loadTextureList() {

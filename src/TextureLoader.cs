@@ -161,8 +161,8 @@ public class TextureLoader : MonoBehaviour {
 										if (IsInsideFolder(extractPath))
 										{
 											System.IO.File.WriteAllBytes (folder + "/" + str[2], texloader.bytes);
-											int r2 = lzma.doDecompress7zip(folder + "/" + str[2], extractPath, false, false, null);
-											Debug.Log ("LZMA Return " + r2);
+											int result = lzma.doDecompress7zip(folder + "/" + str[2], extractPath, false, false, null);
+											Debug.Log ("LZMA Return " + result);
 										}
 									}
 								}
